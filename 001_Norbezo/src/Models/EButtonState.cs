@@ -1,0 +1,43 @@
+namespace Norbezo.Models
+{
+    public enum EButtonState : int
+    {
+        Pressed,
+        Default,
+        TouchUp,
+        Normal,
+        TouchDown,
+        OnManipulation
+    }
+
+    public enum ESelectionState : int
+    {
+        Default,
+        Selected
+    }
+
+    public enum EDirection : int
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+
+    public enum EVisibility : int
+    {
+        Visible,
+        Collapsed
+    }
+
+    /// <summary>
+    /// Lowercased names become translator language codes, e.g. DE gives "de". FR is 0.
+    /// </summary>
+    public enum ELanguage : int
+    {
+        FR,
+        ES,
+        EN,
+        DE
+    }
+}

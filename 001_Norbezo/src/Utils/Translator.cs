@@ -1,0 +1,69 @@
+using System;
+using System.Net;
+using System.Text;
+using System.Collections.Generic;
+using System.Windows;
+
+using Norbezo.Models;
+
+namespace Norbezo.Utils
+{
+    /// <summary>
+    /// Scrapes a translated string out of the HTML of an online translation page; the result
+    /// depends entirely on that page's markup.
+    /// </summary>
+    public static class Translator
+    {
+        /// <summary>
+        /// Enum names lowercased form the language pair, e.g. FR to EN gives "fr|en". Throws if a
+        /// marker below is missing, because IndexOf returns -1.
+        /// </summary>
+        public static string TranslateText(string input, ELanguage from, ELanguage to)
+		{
+		    // Replace spaces 
+		    input = input.Replace(" ", "+");
+
+            // Create the url string to access google translate
+            string url = string.Format("http://www.google.com/translate_t?hl=en&ie=UTF8&text={0}&langpair={1}", input, from.ToString().ToLower() + "|" + to.ToString().ToLower());
+
+		    // Create webclient object to access url
+		    WebClient wc = new WebClient();
+
+		    // Use the Encoding class to determine the encoding type of the translated text
+		    wc.Encoding = Encoding.Default;
+
+		    // Download the results into this string  
+		    string results = wc.DownloadString(url);
+
+		    // Drops everything before the first "<span title=\"".
+		    results = results.Substring(results.IndexOf("<span title=\""));
+		    string str = results.Substring(results.IndexOf("</div>"));
+
+		    // new string builder
+		    StringBuilder sb = new StringBuilder();
+
+		    // Store the results into string builder
+		    sb.Append(results);
+		    // Cuts from the first "</div>" onward.
+		    sb.Remove(results.IndexOf("</div>"), str.Length);
+		    // Also drops the last 7 characters of what remains.
+		    sb.Remove((sb.Length - 7), 7);
+
+		    // Store the result in string format
+		    string str1 = sb.ToString();
+		    string[] str2 = str1.Split(new string[] { "<span title" }, StringSplitOptions.RemoveEmptyEntries);
+
+		    // again make use of string builder object
+		    StringBuilder sb1 = new StringBuilder();
+
+		    for (int i = 0; i < str2.Length; i++)
+		    {
+		        // Keeps each piece's text between its first '>' and the next '<'.
+		        sb1.Append(str2[i].Split(new char[] { '>', '<' })[1]);
+		    }
+
+		    // return the string
+		    return sb1.ToString();
+		}
+    }
+}
