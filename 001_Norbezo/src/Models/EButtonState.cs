@@ -7,7 +7,8 @@ namespace Norbezo.Models
         TouchUp,
         Normal,
         TouchDown,
-        OnManipulation
+        OnManipulation,
+        Click
     }
 
     public enum ESelectionState : int
@@ -27,7 +28,8 @@ namespace Norbezo.Models
     public enum EVisibility : int
     {
         Visible,
-        Collapsed
+        Collapsed,
+        Hidden
     }
 
     /// <summary>
@@ -38,6 +40,7 @@ namespace Norbezo.Models
         FR,
         ES,
         EN,
-        DE
+        DE,
+        IT
     }
 }

@@ -9,6 +9,7 @@ using Norbezo.ViewModels;
 using Launcher.DataManager;
 using Launcher.Models;
 using Launcher.Properties;
+using ESelectionState = Launcher.Models.ESelectionState;
 using Application = System.Windows.Application;
 
 namespace Launcher.ViewModels
@@ -176,6 +177,8 @@ namespace Launcher.ViewModels
                Model.LocalizedName.Add(ELanguage.FR, currentXElement.Elements(ELanguage.FR.ToString()).FirstOrDefault().Value);
             if (currentXElement.Elements(ELanguage.EN.ToString()).FirstOrDefault() != null)
                Model.LocalizedName.Add(ELanguage.EN, currentXElement.Elements(ELanguage.EN.ToString()).FirstOrDefault().Value);
+            if (currentXElement.Elements(ELanguage.ES.ToString()).FirstOrDefault() != null)
+               Model.LocalizedName.Add(ELanguage.ES, currentXElement.Elements(ELanguage.ES.ToString()).FirstOrDefault().Value);
             if (currentXElement.Elements(ELanguage.DE.ToString()).FirstOrDefault() != null)
                 Model.LocalizedName.Add(ELanguage.DE, currentXElement.Elements(ELanguage.DE.ToString()).FirstOrDefault().Value);
             if (currentXElement.Elements(ELanguage.IT.ToString()).FirstOrDefault() != null)

@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using Norbezo.Extensions;
 using Norbezo.Localization;
 using Norbezo.Models;
+using Norbezo.Models.LockedMenu;
 using Norbezo.Utils;
 using Norbezo.VirtualKeyboard.ViewModel;
 using Launcher.DataManager;
@@ -303,13 +304,13 @@ namespace Launcher.ViewModels
             // resource culture in step at startup; unknown values fall back to French.
             switch (GlobalSettings.Instance.CurrentLanguage)
             {
-                case ELanguage.Fr:
+                case ELanguage.FR:
                     FlagsHandler.FrButton.TouchCommand.Execute(null);
                     break;
-                case ELanguage.Us:
+                case ELanguage.EN:
                     FlagsHandler.GbButton.TouchCommand.Execute(null);
                     break;
-                case ELanguage.Es:
+                case ELanguage.ES:
                     FlagsHandler.EsButton.TouchCommand.Execute(null);
                     break;
                 default:
@@ -403,13 +404,13 @@ namespace Launcher.ViewModels
         {
             switch (GlobalSettings.Instance.CurrentLanguage)
             {
-                case ELanguage.Fr:
+                case ELanguage.FR:
                     FlagsHandler.FrButton.TouchCommand.Execute(null);
                     break;
-                case ELanguage.Us:
+                case ELanguage.EN:
                     FlagsHandler.GbButton.TouchCommand.Execute(null);
                     break;
-                case ELanguage.Es:
+                case ELanguage.ES:
                     FlagsHandler.EsButton.TouchCommand.Execute(null);
                     break;
                 default:
@@ -431,15 +432,15 @@ namespace Launcher.ViewModels
             {
                 case "en":
                     Resources.Culture = new CultureInfo("en");
-                    GlobalSettings.Instance.CurrentLanguage = ELanguage.Us;
+                    GlobalSettings.Instance.CurrentLanguage = ELanguage.EN;
                     break;
                 case "fr":
                     Resources.Culture = new CultureInfo("fr");
-                    GlobalSettings.Instance.CurrentLanguage = ELanguage.Fr;
+                    GlobalSettings.Instance.CurrentLanguage = ELanguage.FR;
                     break;
                 case "es":
                     Resources.Culture = new CultureInfo("es");
-                    GlobalSettings.Instance.CurrentLanguage = ELanguage.Es;
+                    GlobalSettings.Instance.CurrentLanguage = ELanguage.ES;
                     break;
             }
         }

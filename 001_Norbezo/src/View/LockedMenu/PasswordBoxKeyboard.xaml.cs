@@ -2,7 +2,7 @@ using System;
 using System.Security;
 using System.Windows;
 using System.Windows.Controls;
-using Norbezo.Util;
+using Norbezo.Utils;
 
 namespace Norbezo.View.LockedMenu
 {

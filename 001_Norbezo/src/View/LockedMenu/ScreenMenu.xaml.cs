@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Norbezo.Util;
+using Norbezo.Utils;
 using Norbezo.ViewModels.LockedMenu;
 
 namespace Norbezo.View.LockedMenu

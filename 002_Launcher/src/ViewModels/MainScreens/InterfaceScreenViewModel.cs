@@ -175,7 +175,7 @@ namespace Launcher.ViewModels.MainScreens
                 {
                     // English is used even though it has just been removed from the list, so the
                     // current language can be one that is not available.
-                    GlobalSettings.Instance.CurrentLanguage = (GlobalSettings.Instance.AvailableLanguages.Count > 0) ? GlobalSettings.Instance.AvailableLanguages[0] : Norbezo.Models.ELanguage.English;
+                    GlobalSettings.Instance.CurrentLanguage = (GlobalSettings.Instance.AvailableLanguages.Count > 0) ? GlobalSettings.Instance.AvailableLanguages[0] : Norbezo.Models.ELanguage.EN;
                 }
             }
             else

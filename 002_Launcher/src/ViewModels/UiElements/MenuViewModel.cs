@@ -1,4 +1,5 @@
 using Norbezo.Models;
+using Norbezo.Models.LockedMenu;
 using Launcher.Models;
 using Microsoft.Practices.Prism.Commands;
 using System;

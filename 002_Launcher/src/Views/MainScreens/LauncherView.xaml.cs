@@ -4,11 +4,12 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Norbezo.Models;
-using Launcher.Core;
+using Norbezo.Utils;
 using Launcher.Models;
 using Launcher.ViewModels;
 using Launcher.ViewModels.MainScreens;
 using System.Threading.Tasks;
+using ESelectionState = Launcher.Models.ESelectionState;
 
 namespace Launcher.Views.MainScreens
 {
@@ -133,7 +134,7 @@ namespace Launcher.Views.MainScreens
         {
             int currentIndex = 0;
 
-            if (eDirection== EDirection.Backward)
+            if (eDirection== EDirection.Up)
             {
                 currentIndex = _currentIndex - 1;
                 if (currentIndex < 0)
@@ -568,7 +569,7 @@ namespace Launcher.Views.MainScreens
                 _horizontalMove = false;
                 // The CategoryView of the current category receives forwarded horizontal swipes.
                 // It can be null if no container exists.
-                _currentCategory = Utils.GetChildOfType<CategoryView>(CategoriesList.ItemContainerGenerator.ContainerFromItem(ViewModel.CurrentCategory));
+                _currentCategory = UI.GetChildOfType<CategoryView>(CategoriesList.ItemContainerGenerator.ContainerFromItem(ViewModel.CurrentCategory));
                 if (_currentCategory != null)
                     _currentCategory.LoopPanel_OnManipulationStarting(_currentCategory.LoopPanel, e);
                 e.Handled = true;
