@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Launcher.ViewModels.UiElements.Buttons;
@@ -38,6 +39,28 @@ namespace Launcher.Views.UiElements
 
         public FlagBtnControl() {
             this.InitializeComponent();
+            DataContextChanged += (sender, e) => {
+                if (e.OldValue is FlagButtonViewModel oldViewModel)
+                    oldViewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                if (ViewModel != null)
+                    ViewModel.PropertyChanged += OnViewModelPropertyChanged;
+                UpdateSelectionState();
+            };
+        }
+
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e) {
+            // The settings' save changes the language, and so the pressed flag, on a worker thread.
+            if (e.PropertyName == "ButtonState")
+                Dispatcher.BeginInvoke(new System.Action(UpdateSelectionState));
+        }
+
+        /// <summary>
+        /// The pressed flag (ButtonState Click) shows the FlagBtnSelected state; any other state
+        /// shows FlagBtnUnselected.
+        /// </summary>
+        private void UpdateSelectionState() {
+            var selected = ViewModel != null && ViewModel.ButtonState == EButtonState.Click;
+            VisualStateManager.GoToElementState(LayoutRoot, selected ? "FlagBtnSelected" : "FlagBtnUnselected", true);
         }
     }
 }
