@@ -43,6 +43,7 @@ namespace Launcher.Tests
                 settings.CurrentLanguage = ELanguage.EN;
 
                 var games = NewCategory("1", "Jeux", "Games");
+                games.Model.LocalizedName[ELanguage.ES] = "Juegos";
                 var tools = NewCategory("2", "Outils", "Tools");
                 var chess = NewApplication("a", "Échecs", "Chess", data.NewFile("chess.png"), data.NewFile("chess.exe"));
                 chess.Model.PictureGridPath = data.NewFile("chess-grid.png");
