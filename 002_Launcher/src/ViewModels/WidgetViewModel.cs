@@ -88,7 +88,8 @@ namespace Launcher.ViewModels
                 StartInfo =
                 {
                     FileName = filePath,
-                    WorkingDirectory = d
+                    WorkingDirectory = d,
+                    UseShellExecute = true
                 }
             };
 

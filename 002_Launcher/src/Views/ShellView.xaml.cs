@@ -32,6 +32,9 @@ namespace Launcher.Views
             // A program's exit is reported on a worker thread, so both handlers run on the UI thread.
             ViewModel.WidgetViewModel.AppLaunched += (sender, e) => Dispatcher.BeginInvoke(new Action(BringProgramToFront));
             ViewModel.WidgetViewModel.CloseAppEvent += (sender, e) => Dispatcher.BeginInvoke(new Action(() => Activate()));
+
+            var widgetView = new WidgetView(ViewModel.WidgetViewModel);
+            Closed += (sender, e) => widgetView.Close();
         }
 
         /// <summary>

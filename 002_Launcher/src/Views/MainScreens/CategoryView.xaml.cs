@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using Norbezo.Models;
 using Launcher.ViewModels;
 using ESelectionState = Launcher.Models.ESelectionState;
@@ -84,24 +85,38 @@ namespace Launcher.Views.MainScreens
             application.SelectionState = ESelectionState.Selected;
         }
 
+        /// <summary>
+        /// The LoopingListBox already handles the gestures of its own panel; the handlers below
+        /// hand on only a gesture that starts elsewhere on the category, such as its name.
+        /// </summary>
+        private bool IsInLoopPanel(object source)
+        {
+            var visual = source as Visual;
+            return visual != null && LoopPanel.IsAncestorOf(visual);
+        }
+
         public void LoopPanel_OnManipulationStarting(object sender, ManipulationStartingEventArgs e)
         {
-            LoopPanel.LoopPanel_OnManipulationStarting(sender, e);
+            if (!IsInLoopPanel(e.OriginalSource))
+                LoopPanel.LoopPanel_OnManipulationStarting(sender, e);
         }
 
         public void LoopPanel_OnManipulationDelta(object sender, ManipulationDeltaEventArgs e)
         {
-            LoopPanel.LoopPanel_OnManipulationDelta(sender, e);
+            if (!IsInLoopPanel(e.OriginalSource))
+                LoopPanel.LoopPanel_OnManipulationDelta(sender, e);
         }
 
         public void LoopPanel_OnManipulationInertiaStarting(object sender, ManipulationInertiaStartingEventArgs e)
         {
-            LoopPanel.LoopPanel_OnManipulationInertiaStarting(sender, e);
+            if (!IsInLoopPanel(e.OriginalSource))
+                LoopPanel.LoopPanel_OnManipulationInertiaStarting(sender, e);
         }
 
         public void LoopPanel_OnManipulationCompleted(object sender, ManipulationCompletedEventArgs e)
         {
-            LoopPanel.LoopPanel_OnManipulationCompleted(sender, e);
+            if (!IsInLoopPanel(e.OriginalSource))
+                LoopPanel.LoopPanel_OnManipulationCompleted(sender, e);
         }
     }
 }

@@ -677,7 +677,7 @@ namespace Launcher.Views.MainScreens
                 ViewModel.CurrentCategory.SelectionState = Models.ESelectionState.Selected;
                 // Line mode also highlights the category's current application, since the
                 // application arrows act on it.
-                if (ViewModel.VisualState == EVisualState.Line)
+                if (ViewModel.VisualState == EVisualState.Line && ViewModel.CurrentCategory.CurrentApplication != null)
                     ViewModel.CurrentCategory.CurrentApplication.SelectionState = ESelectionState.Selected;
             }
 

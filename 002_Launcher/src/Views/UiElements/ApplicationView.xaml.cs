@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Launcher.ViewModels;
@@ -7,9 +8,16 @@ namespace Launcher.Views.UiElements
     /// <summary>
     /// Application tile. A move runs TouchMoveCommand and a release runs TouchUpCommand, which
     /// launches the application when no move came before it. Touch and mouse both reach them.
+    /// The tile enables manipulation, so a touch on it is captured by the tile itself and its
+    /// touch events run here, while the manipulation events still bubble to the lists' handlers.
     /// </summary>
     public partial class ApplicationView : UserControl
     {
+        /// <summary>
+        /// Where the touch went down, in the window: the tile itself moves under a swipe.
+        /// </summary>
+        private Point _touchDownPosition;
+
         public ApplicationViewModel ViewModel
         {
             get { return DataContext as ApplicationViewModel; }
@@ -20,9 +28,19 @@ namespace Launcher.Views.UiElements
             InitializeComponent();
         }
 
+        private void LayoutRoot_OnTouchDown(object sender, TouchEventArgs e)
+        {
+            _touchDownPosition = e.GetTouchPoint(Application.Current.MainWindow).Position;
+        }
+
+        /// <summary>
+        /// Only a move beyond App.TapTolerance from the touch-down point counts, so a finger's
+        /// jitter does not cancel the tap.
+        /// </summary>
         private void LayoutRoot_OnTouchMove(object sender, TouchEventArgs e)
         {
-            if (ViewModel != null)
+            var moved = e.GetTouchPoint(Application.Current.MainWindow).Position - _touchDownPosition;
+            if (ViewModel != null && moved.Length > App.TapTolerance)
                 ViewModel.TouchMoveCommand.Execute(null);
         }
 
