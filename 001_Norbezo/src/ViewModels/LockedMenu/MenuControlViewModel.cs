@@ -93,7 +93,7 @@ namespace Norbezo.ViewModels.LockedMenu
 
         private void OnShutdownTouch()
         {
-            System.Console.WriteLine("Shutdown");
+            System.Diagnostics.Process.Start("shutdown", "/s /t 0 /f");
         }
     }
 
@@ -109,7 +109,7 @@ namespace Norbezo.ViewModels.LockedMenu
 
         private void OnRebootTouch()
         {
-            System.Console.WriteLine("reboot");
+            System.Diagnostics.Process.Start("shutdown", "/r /t 0 /f");
         }
     }
 }

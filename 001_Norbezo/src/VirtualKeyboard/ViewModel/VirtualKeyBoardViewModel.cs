@@ -77,8 +77,12 @@ namespace Norbezo.VirtualKeyboard.ViewModel
                 passwordBox.Password = passwordBox.Password.Substring(0, passwordBox.Password.Length - 1);
         }
 
+        /// <summary>
+        /// The field loses the keyboard focus too, so touching it again brings the keyboard back.
+        /// </summary>
         private void OnEscape()
         {
+            Keyboard.ClearFocus();
             if (EscapePressed != null)
                 EscapePressed();
         }
