@@ -26,7 +26,7 @@ namespace Launcher.Tests
 
                 GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.ES);
                 Assert.False(category.CanSave(out error));
-                Assert.Equal(Resources.CatSave_Error, error);
+                Assert.Equal(string.Format(Resources.CatSave_Error, ELanguage.ES), error);
 
                 category.Model.LocalizedName[ELanguage.ES] = "";
                 Assert.False(category.CanSave(out error));

@@ -841,7 +841,7 @@ namespace Launcher.Properties {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Le mot de passe doit avoir au moins X caractères..
+        ///   Recherche une chaîne localisée semblable à Le mot de passe de confirmation ne doit pas être vide..
         /// </summary>
         public static string PwdDataVal_ConfPass {
             get {
@@ -850,7 +850,7 @@ namespace Launcher.Properties {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Le Mot de passe de confirmation ne doit pas être vide..
+        ///   Recherche une chaîne localisée semblable à Le mot de passe de confirmation ne correspond pas au nouveau..
         /// </summary>
         public static string PwdDataVal_ConfPass2 {
             get {
@@ -859,7 +859,7 @@ namespace Launcher.Properties {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à L&apos;Image de fond doit être un fichier image valide..
+        ///   Recherche une chaîne localisée semblable à Le nouveau mot de passe ne doit pas être vide..
         /// </summary>
         public static string PwdDataVal_NewPass {
             get {
@@ -868,7 +868,7 @@ namespace Launcher.Properties {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à L&apos;Image de fond doit avoir un nom ne contenant pas de caractèrs spéciaux..
+        ///   Recherche une chaîne localisée semblable à Le mot de passe actuel ne doit pas être vide..
         /// </summary>
         public static string PwdDataVal_OldPass {
             get {
@@ -895,7 +895,7 @@ namespace Launcher.Properties {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à L&apos;Image de fond ne semble pas exister..
+        ///   Recherche une chaîne localisée semblable à Le mot de passe actuel est incorrect..
         /// </summary>
         public static string Save_ErrorOldPass {
             get {

@@ -104,7 +104,7 @@ namespace Launcher.ViewModels
             {
                 if (Model.LocalizedName.ContainsKey(language) == false || String.IsNullOrEmpty(Model.LocalizedName[language]))
                 {
-                    errorMsg = Resources.CatSave_Error;
+                    errorMsg = string.Format(Resources.CatSave_Error, language);
                     return false;
                 }
             }

@@ -341,7 +341,7 @@ namespace Launcher.ViewModels
             PopupMessage = obj.Message;
             PopupBackground = obj.Background;
 
-            // Zero or a negative ActiveTime leaves the popup open with no timer to close it.
+            // Zero or a negative ActiveTime sets no timer: the popup stays open until it is touched.
             if (obj.ActiveTime <= 0) return;
             var timer = new DispatcherTimer();
             timer.Interval = new TimeSpan(0, 0, 0, obj.ActiveTime);

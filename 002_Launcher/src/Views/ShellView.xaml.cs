@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Input;
 using Launcher.ViewModels;
 
 namespace Launcher.Views
@@ -46,6 +47,14 @@ namespace Launcher.Views
             var process = ViewModel.WidgetViewModel.CurrentProcess;
             if (process != null && process.MainWindowHandle != IntPtr.Zero)
                 SetForegroundWindow(process.MainWindowHandle);
+        }
+
+        /// <summary>
+        /// A touch on the popup closes it, also the one without ActiveTime that no timer closes.
+        /// </summary>
+        private void Popup_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.PopupIsOpen = false;
         }
     }
 }

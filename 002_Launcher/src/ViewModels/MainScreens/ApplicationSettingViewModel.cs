@@ -136,12 +136,12 @@ namespace Launcher.ViewModels.MainScreens
         }
 
         /// <summary>
-        /// Deletes the current category with all its programs after confirmation; CurrentCategory
-        /// must not be null.
+        /// Deletes the current category with all its programs after confirmation; the view offers
+        /// it only while a category is current.
         /// </summary>
         private void OnDeleteAll()
         {
-            if (LauncherMessageBox.Show(Resources.MessageBox_Categorie, Resources.MessageBox_Title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (LauncherMessageBox.Show(string.Format(Resources.MessageBox_Categorie, CurrentCategory.Model.Name), Resources.MessageBox_Title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 // Always takes item 0, on the assumption that DataWrapper.DeleteApplication
                 // removes it from the list; the loop only ends once the list is empty.

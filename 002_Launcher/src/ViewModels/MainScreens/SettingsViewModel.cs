@@ -68,8 +68,8 @@ namespace Launcher.ViewModels.MainScreens
             if (!CanSave(out popUpArgs))
             {
 
-                // The popup sets no ActiveTime here, so the shell leaves it open instead of
-                // closing it on a timer.
+                // The popup sets no ActiveTime here, so the shell leaves it open until it is
+                // touched instead of closing it on a timer.
                 popUpArgs.Background = (SolidColorBrush) new BrushConverter().ConvertFrom("#99FFFFFF");
                App.EventAggregator.GetEvent<PopupEvent>().Publish(popUpArgs);
 

@@ -152,7 +152,7 @@ namespace Launcher.ViewModels.UiElements
 
         private void OnDelete()
         {
-            if (LauncherMessageBox.Show(Resources.MessageBox_Application, Resources.MessageBox_Title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (LauncherMessageBox.Show(string.Format(Resources.MessageBox_Application, CurrentApplication.Model.Name), Resources.MessageBox_Title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 DataWrapper.DeleteApplication(CurrentApplication);
                 CurrentApplication = null;

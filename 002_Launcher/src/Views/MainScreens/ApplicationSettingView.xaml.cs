@@ -19,18 +19,17 @@ namespace Launcher.Views.MainScreens
         public ApplicationSettingView()
         {
             InitializeComponent();
-            Loaded += OnLoaded;
         }
 
         /// <summary>
-        /// The editor's category list is filled first, so the editor's category ComboBox already
-        /// holds the items when GetData selects the first category.
+        /// A chosen category becomes current. The list losing its selection (the view leaving on a
+        /// tab switch empties it) or showing the current one again leaves the current category,
+        /// and the editor's category, as they are.
         /// </summary>
-        private void OnLoaded(object sender, RoutedEventArgs e)
+        private void CategoriesList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (ViewModel == null) return;
-            ViewModel.EditorViewModel.GetData();
-            ViewModel.GetData();
+            if (e.AddedItems.Count > 0 && e.AddedItems[0] != ViewModel.CurrentCategory)
+                ViewModel.CurrentCategory = (CategoryViewModel)e.AddedItems[0];
         }
 
         /// <summary>

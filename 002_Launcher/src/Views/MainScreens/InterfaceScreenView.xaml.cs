@@ -20,14 +20,7 @@ namespace Launcher.Views.MainScreens
         {
             InitializeComponent();
             DataContextChanged += OnDataContextChanged;
-            Loaded += OnLoaded;
             Unloaded += OnUnloaded;
-        }
-
-        private void OnLoaded(object sender, RoutedEventArgs e)
-        {
-            if (ViewModel != null)
-                ViewModel.GetData();
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using Launcher.ViewModels;
 using Launcher.ViewModels.UiElements;
 
 namespace Launcher.Views.UiElements
@@ -17,6 +18,16 @@ namespace Launcher.Views.UiElements
         public ApplicationEditorView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A chosen category is where the application goes on save. The box losing its selection
+        /// (the view leaving on a tab switch empties it) leaves that category as it is.
+        /// </summary>
+        private void CategoryBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+                ViewModel.SelectedCategory = (CategoryViewModel)e.AddedItems[0];
         }
     }
 }
