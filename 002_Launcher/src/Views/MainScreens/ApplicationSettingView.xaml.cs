@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 using Launcher.ViewModels;
 using Launcher.ViewModels.MainScreens;
