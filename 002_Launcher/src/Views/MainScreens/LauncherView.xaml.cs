@@ -300,9 +300,9 @@ namespace Launcher.Views.MainScreens
                         var currentCategory = ViewModel.CurrentCategory;
                         if (currentCategory != null)
                         {
-                            // Only in Line mode are applications marked as manipulated, and only
-                            // once a delta exceeds the tap tolerance. Grid and the default branch
-                            // mark them on every delta.
+                            // In Line and Grid mode, applications are marked as manipulated only
+                            // once a delta exceeds the tap tolerance. The default branch marks them
+                            // on every delta.
                             if (Math.Abs(e.DeltaManipulation.Translation.X) > App.TapTolerance ||
             Math.Abs(e.DeltaManipulation.Translation.Y) > App.TapTolerance)
                             {
@@ -383,6 +383,9 @@ namespace Launcher.Views.MainScreens
                         var currentCategory = ViewModel.CurrentCategory;
                         if (currentCategory != null)
                         {
+                            if (Math.Abs(e.DeltaManipulation.Translation.X) > App.TapTolerance ||
+            Math.Abs(e.DeltaManipulation.Translation.Y) > App.TapTolerance)
+                            {
                             if (lambda == null)
                                 lambda = (index) =>
                                          Dispatcher.InvokeAsync(() =>
@@ -392,6 +395,7 @@ namespace Launcher.Views.MainScreens
                                                                     });
 
                             Parallel.For(0, currentCategory.Applications.Count, lambda);
+                                }
 
                             _translate.X += e.DeltaManipulation.Translation.X;
 
