@@ -16,6 +16,7 @@ namespace Norbezo.Models
         {
             _adornerTextBlock = new TextBlock { Style = labelStyle, Text = label };
             _sourceSize = adornedElement.RenderSize;
+            AddVisualChild(_adornerTextBlock);
         }
 
         /// <summary>

@@ -217,7 +217,7 @@ namespace Norbezo.UiElements
                     break;
 
                 case MessageBoxButton.OKCancel:
-                    CancelVisibility = YesNoVisibility = Visibility.Collapsed;
+                    CloseVisibility = YesNoVisibility = Visibility.Collapsed;
                     break;
 
                 default:

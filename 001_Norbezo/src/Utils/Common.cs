@@ -17,7 +17,7 @@ namespace Norbezo.Utils
 
             const string HOST = "8.8.8.8";
 
-            var pingSender = new Ping();
+            using var pingSender = new Ping();
 
             try
             {

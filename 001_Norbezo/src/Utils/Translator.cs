@@ -20,17 +20,17 @@ namespace Norbezo.Utils
         /// </summary>
         public static string TranslateText(string input, ELanguage from, ELanguage to)
 		{
-		    // Replace spaces 
-		    input = input.Replace(" ", "+");
+		    // Escapes the text for the query string: spaces, '&', '#', '+' and non-ASCII characters
+		    input = Uri.EscapeDataString(input);
 
             // Create the url string to access google translate
             string url = string.Format("http://www.google.com/translate_t?hl=en&ie=UTF8&text={0}&langpair={1}", input, from.ToString().ToLower() + "|" + to.ToString().ToLower());
 
 		    // Create webclient object to access url
-		    WebClient wc = new WebClient();
+		    using WebClient wc = new WebClient();
 
-		    // Use the Encoding class to determine the encoding type of the translated text
-		    wc.Encoding = Encoding.Default;
+		    // A page that names no charset of its own is read as UTF-8
+		    wc.Encoding = Encoding.UTF8;
 
 		    // Download the results into this string  
 		    string results = wc.DownloadString(url);

@@ -213,7 +213,7 @@ namespace Norbezo.UiElements.DataLists
                 var hit = InputHitTest(e.ManipulationOrigin) as DependencyObject;
                 // The hit element is matched by finding a child of the same type inside each
                 // container; this requires ItemsSource to be set, and if no container holds the
-                // hit element nothing is selected.
+                // hit element nothing is selected. A tap also ends with the wrap and event below.
                 foreach (var item in ItemsSource)
                 {
                     var container = ItemContainerGenerator.ContainerFromItem(item);
@@ -223,7 +223,7 @@ namespace Norbezo.UiElements.DataLists
                         if (Equals(control, hit))
                         {
                             SelectedItem = item;
-                            return;
+                            break;
                         }
                     }
                 }
@@ -231,9 +231,9 @@ namespace Norbezo.UiElements.DataLists
             else
             {
                 // Offset counts whole items from the origin, so the nearest item is the rounded
-                // distance; for example 7.6 from the origin gives item 8, and -2 with five
-                // children wraps to 3.
-                var index = (int)Math.Round(LoopPanel.Offset - _originOffset);
+                // distance wrapped into the children; for example with five children 7.6 from the
+                // origin gives item 3, and -2 wraps to 3.
+                var index = (int)(Math.Round(LoopPanel.Offset - _originOffset) % LoopPanel.Children.Count);
                 if (index < 0) index += LoopPanel.Children.Count;
                 if (CenterOnItem)
                 {

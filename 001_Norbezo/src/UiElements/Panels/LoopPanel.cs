@@ -235,7 +235,7 @@ namespace Norbezo.UiElements.Panels
             "Offset", typeof(double), typeof(LoopPanel), new FrameworkPropertyMetadata(.5, FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
         public static readonly DependencyProperty VelocityProperty = DependencyProperty.Register(
                                                 "Velocity", typeof(int), typeof(LoopPanel), new PropertyMetadata(0));
-        public static readonly DependencyProperty OrientationProperty = StackPanel.OrientationProperty.AddOwner(typeof(LoopPanel), new FrameworkPropertyMetadata(Orientation.Horizontal, FrameworkPropertyMetadataOptions.AffectsArrange));
+        public static readonly DependencyProperty OrientationProperty = StackPanel.OrientationProperty.AddOwner(typeof(LoopPanel), new FrameworkPropertyMetadata(Orientation.Horizontal, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
 
         public static readonly DependencyProperty RelativeOffsetProperty = DependencyProperty.Register(
             "RelativeOffset", typeof(double), typeof(LoopPanel),
@@ -306,8 +306,8 @@ namespace Norbezo.UiElements.Panels
 
         /// <summary>
         /// Converts a distance in pixels into Offset units, walking child by child, because one
-        /// Offset unit is one whole child whatever its length. It starts from the PivotalChildIndex
-        /// set by the last arrange pass.
+        /// Offset unit is one whole child whatever its length. It starts from the pivot child of the
+        /// current Offset, found as arrange finds it, so it needs no arrange pass first.
         /// </summary>
         public void Scroll(double viewportUnits)
         {
@@ -316,7 +316,9 @@ namespace Norbezo.UiElements.Panels
                 return;
 
             double offset = Offset;
-            int firstIndex = PivotalChildIndex;
+            double computedOffset = Offset % count;
+            if (computedOffset < 0) computedOffset = (computedOffset + count) % count;
+            int firstIndex = (int)computedOffset;
 
             bool horizontal = Orientation == Orientation.Horizontal;
 
@@ -329,9 +331,9 @@ namespace Norbezo.UiElements.Panels
             UIElement nextChild = InternalChildren[firstIndex];
             itemWidth = horizontal ? nextChild.DesiredSize.Width : nextChild.DesiredSize.Height;
 
-            // Position inside the pivot child as a fraction. For negative offsets it matches the
-            // normalised value used in arrange: -1.25 gives 1 + 1 - 1.25 = 0.75.
-            double factor = Offset > 0 ? Offset - Math.Truncate(Offset) : 1 - Math.Truncate(Offset) + Offset;
+            // Position inside the pivot child as a fraction, as arrange places it: -1.25 gives 0.75,
+            // and a whole Offset gives 0.
+            double factor = computedOffset - Math.Truncate(computedOffset);
             // Pixels left in the pivot child in the scroll direction. For example, length 80 and
             // factor 0.25 going forward leave 60.
             double spaceOnFirst = forward ? itemWidth - factor * itemWidth : factor * itemWidth;

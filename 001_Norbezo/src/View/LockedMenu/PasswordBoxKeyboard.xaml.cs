@@ -22,8 +22,8 @@ namespace Norbezo.View.LockedMenu
 
         public PasswordBoxKeyboard()
         {
+            // Unloading does not dispose: a view switched away and back loads the same box again.
             this.InitializeComponent();
-            this.Unloaded += OnUnloaded;
         }
 
         ~PasswordBoxKeyboard() {
@@ -38,11 +38,6 @@ namespace Norbezo.View.LockedMenu
             this.PasswordBox.Focus();
             // Also switches the box into its GotKeyboardFocus visual state.
             VisualStateManager.GoToElementState(PasswordBox, "GotKeyboardFocus", true);
-        }
-
-        private void OnUnloaded(object sender, RoutedEventArgs routedEventArgs)
-        {
-            Dispose();
         }
 
         private void OnPasswordChanged(object sender, RoutedEventArgs e)
