@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Norbezo.ViewModels;
@@ -71,8 +72,9 @@ namespace Launcher.ViewModels
             var filePath = appModel.AppPath;
 
             // Handles a path that starts with one environment variable, like "%A%\x.exe": the text
-            // between the first two percent signs is resolved and the rest is appended.
-            if (filePath.Contains("%"))
+            // between the first two percent signs is resolved and the rest is appended. An undefined
+            // variable leaves the path as it is, so no file is found below.
+            if (filePath.Contains("%") && Environment.GetEnvironmentVariable(filePath.Split('%')[1]) != null)
             {
                 var s = filePath.Split('%', '%');
                 var test = s[1];
@@ -93,8 +95,8 @@ namespace Launcher.ViewModels
                 }
             };
 
-            // A missing file is ignored without any message, so AppLaunched stays true in the
-            // shell while nothing runs.
+            // A missing file, or a start that fails, closes at once, so the shell clears AppLaunched
+            // and the lock it set for the launch.
             if (File.Exists(p.StartInfo.FileName))
             {
                 //rename export folder if starting omnitapps
@@ -129,8 +131,11 @@ namespace Launcher.ViewModels
                 catch (Exception ex)
                 {
                     LogManager.GetCurrentClassLogger().Debug(ex);
+                    CloseApp();
                 }
             }
+            else
+                CloseApp();
         }
 
         private void OnAppClosed(object sender, EventArgs e)
@@ -139,6 +144,11 @@ namespace Launcher.ViewModels
         }
 
 
+        /// <summary>
+        /// Run by the close button and, on a pool thread, by the program's exit: one call at a time,
+        /// so the second finds the process and the export folder already handled.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void CloseApp()
         {
             if (CurrentProcess != null)

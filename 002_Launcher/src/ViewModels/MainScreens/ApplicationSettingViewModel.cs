@@ -171,13 +171,13 @@ namespace Launcher.ViewModels.MainScreens
         private void OnAddApplication()
         {
             // Reads the limit from DataWrapper.LauncherRights, which is set only when a full
-            // licence was applied.
-            if (CurrentCategory.Applications.Count < DataWrapper.LauncherRights.RightDetail.ProgramLimit)
+            // licence was applied. Without a current category (the last one was deleted) nothing
+            // is added.
+            if (CurrentCategory != null && CurrentCategory.Applications.Count < DataWrapper.LauncherRights.RightDetail.ProgramLimit)
             {
                 ApplicationViewModel applicationViewModel = new ApplicationViewModel();
-                // The folder name is the time to the second, e.g. 20240102153045, so two programs
-                // added in the same second get the same name.
-                applicationViewModel.Model.NameFolder = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+                // The folder name is a new GUID, so no two programs share a folder.
+                applicationViewModel.Model.NameFolder = System.Guid.NewGuid().ToString("N");
                 CurrentCategory.Applications.Add(applicationViewModel);
                 applicationViewModel.Initialize();
 
@@ -239,9 +239,8 @@ namespace Launcher.ViewModels.MainScreens
                     NewCategoryName = Resources.NewCat_Name;
                 }
                 CategoryViewModel category = new CategoryViewModel();
-                // The id is the time to the second, as with program folders, so categories added
-                // in the same second get the same id.
-                category.Model.CategoryId = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+                // The id is a new GUID, as with program folders, so no two categories share one.
+                category.Model.CategoryId = System.Guid.NewGuid().ToString("N");
                 category.Model.Name = NewCategoryName;
                 category.Initialize();
                 Categories.Add(category);

@@ -123,14 +123,15 @@ namespace Launcher.ViewModels.MainScreens
 
         /// <summary>
         /// In Line mode left/right moves within the current category; in Grid mode the direction is
-        /// turned vertical and handed to category navigation. Needs a current category in Line
-        /// mode, which Load sets only when categories exist.
+        /// turned vertical and handed to category navigation. Line mode does nothing without a
+        /// current category, which Load sets only when categories exist.
         /// </summary>
         private void OnApplicationNavigation(EDirection? obj)
         {
             if (VisualState == EVisualState.Line)
             {
-                CurrentCategory.OnApplicationNavigation(obj.Value);
+                if (CurrentCategory != null)
+                    CurrentCategory.OnApplicationNavigation(obj.Value);
             }
             else
             {
@@ -159,8 +160,8 @@ namespace Launcher.ViewModels.MainScreens
 
         /// <summary>
         /// Reloads categories from DataWrapper and reapplies the mode that was active before, then
-        /// selects the first category. With no categories, only the logo is refreshed and
-        /// CurrentCategory keeps its old value.
+        /// selects the first category. With no categories, only the logo is refreshed and there is
+        /// no current category.
         /// </summary>
         public void Load()
         {
@@ -181,6 +182,8 @@ namespace Launcher.ViewModels.MainScreens
                 //Select the first category showed
                 CurrentCategory = Categories[0];
             }
+            else
+                CurrentCategory = null;
 
             LauncherLogo = GlobalSettings.Instance.LogoPath;
         }

@@ -129,20 +129,21 @@ namespace Launcher.ViewModels.MainScreens
                 cat.Clear();
             });
 
-            // The success popup, the close event and IsLoading reset run through the dispatcher
-            // because they touch bound properties and the UI from a worker thread.
+            // The popup, the close event and IsLoading reset run through the dispatcher because
+            // they touch bound properties and the UI from a worker thread. A failed save shows its
+            // error and leaves the settings open, so they can be saved again.
             loadingTask.ContinueWith(param0 => Application.Current.Dispatcher.Invoke(() =>
             {
                 App.EventAggregator.GetEvent<PopupEvent>().Publish(new PopupEventArgs
                 {
                     ActiveTime = 3,
                     Background = (SolidColorBrush)new BrushConverter().ConvertFrom("#99FFFFFF"),
-                    Message = Resources.AppSave_Success
+                    Message = param0.IsFaulted ? param0.Exception.GetBaseException().Message : Resources.AppSave_Success
                 });
                     
                 // The shell handles this by reloading the configuration, which refills the
                 // categories cleared above.
-                if (CloseSetting != null) CloseSetting(this, new EventArgs());
+                if (CloseSetting != null && !param0.IsFaulted) CloseSetting(this, new EventArgs());
                 IsLoading = false;
             }));
 

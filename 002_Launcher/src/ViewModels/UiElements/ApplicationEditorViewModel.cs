@@ -176,13 +176,14 @@ namespace Launcher.ViewModels.UiElements
                 // Found by reference, since the edited view model is the same instance shown in
                 // the category list.
                 var catFrom = Categories.FirstOrDefault(category => category.Applications.Any(application => application == CurrentApplication));
-                // A program in no category yet is not added here, and the fields are flagged only
-                // on failure, so flags set earlier remain after a later successful save.
+                // A program in no category yet is not added here. A success clears the flags that
+                // an earlier failure set.
                 if (catFrom != null && catFrom != SelectedCategory)
                 {
                     catFrom.Applications.Remove(CurrentApplication);
                     SelectedCategory.Applications.Add(CurrentApplication);
                 }
+                PicNotFilled = NameNotFilled = DescrNotFilled = ExeNotFilled = false;
                 background = (SolidColorBrush)(new BrushConverter().ConvertFrom("#99a2be4b"));
                 error = Resources.AppSave_Success;
             }

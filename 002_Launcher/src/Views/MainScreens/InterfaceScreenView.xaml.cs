@@ -38,8 +38,7 @@ namespace Launcher.Views.MainScreens
         }
 
         /// <summary>
-        /// The password boxes dispose their inner PasswordBox when unloaded, so an unloaded view
-        /// stops listening; the view model outlives it.
+        /// An unloaded view stops listening, since the view model outlives it.
         /// </summary>
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {

@@ -115,9 +115,9 @@ namespace Launcher.Views.MainScreens
                         if (container == null)
                             return;
 
-                        // The item pitch comes from the generated container's height, and the
-                        // threshold is a quarter of it.
-                        _offset = container.ActualHeight;
+                        // The item pitch comes from the generated container's height (Line) or
+                        // width (Grid), and the threshold is a quarter of it.
+                        _offset = ViewModel.VisualState == EVisualState.Grid ? container.ActualWidth : container.ActualHeight;
                         _threshold = _offset/4.0;
                         ScrollToIndex(ViewModel.Categories.IndexOf(ViewModel.CurrentCategory));
                     }
@@ -495,9 +495,10 @@ namespace Launcher.Views.MainScreens
             // This is the same quarter-pitch rule as _threshold, so release snaps to the category
             // the drag previewed.
             var threshold = _offset / 4.0;
-            // Only a translation that moved more than 0.1 from the gesture origin snaps. Taps
-            // leave the list and the IsManipulated flags untouched.
-            if (Math.Abs(_translate.X - _originTranslate) > 0.1 || Math.Abs(_translate.Y - _originTranslate) > 0.1)
+            // Only a translation that moved more than 0.1 from the gesture origin, on the axis the
+            // list scrolls along (X in Grid, else Y), snaps. Taps leave the list and the
+            // IsManipulated flags untouched.
+            if (Math.Abs((ViewModel.VisualState == EVisualState.Grid ? _translate.X : _translate.Y) - _originTranslate) > 0.1)
             {
                 if (ViewModel.Categories != null && ViewModel.CurrentCategory != null)
                 {
@@ -537,9 +538,9 @@ namespace Launcher.Views.MainScreens
                                 ScrollToIndex(currentIndex);
                             break;
                     }
-                    // Clears the flags set during the drag. This runs on the new CurrentCategory
-                    // chosen by ScrollToIndex above.
-                    foreach (var app in ViewModel.CurrentCategory.Applications)
+                    // Clears the flags set during the drag. The drag set them on the category that
+                    // was current before ScrollToIndex above chose the new one.
+                    foreach (var app in ViewModel.Categories[currentIndex].Applications)
                         app.IsManipulated = false;
                 }
             }

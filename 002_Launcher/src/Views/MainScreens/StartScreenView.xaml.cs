@@ -12,6 +12,11 @@ namespace Launcher.Views.MainScreens
     /// </summary>
     public partial class StartScreenView : UserControl, IDisposable
     {
+        /// <summary>
+        /// Set by Dispose, which Unloaded runs: a view loaded again takes back what it released.
+        /// </summary>
+        private bool _isDisposed;
+
         public StartScreenViewModel ViewModel
         {
             get { return DataContext as StartScreenViewModel; }
@@ -35,6 +40,14 @@ namespace Launcher.Views.MainScreens
 
             Loaded += (sender, args) =>
                 {
+                    if (_isDisposed)
+                    {
+                        _isDisposed = false;
+                        ClearValue(DataContextProperty);
+                        BackgroundVideo.SetBinding(MediaElement.SourceProperty, "VideoPath");
+                        BackgroundVideo.MediaEnded += BackgroundVideoOnMediaEnded;
+                        BackgroundVideo.MediaOpened += BackgroundVideo_MediaOpened;
+                    }
                     BackgroundVideo.Play();
                 };
         }
@@ -91,6 +104,7 @@ namespace Launcher.Views.MainScreens
 
                         // Clears DataContext, so the bindings to the view model are dropped.
                         ViewModel = null;
+                        _isDisposed = true;
                     });
         }
 
