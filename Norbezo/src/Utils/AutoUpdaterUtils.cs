@@ -26,24 +26,24 @@ namespace Norbezo.Utils
                 {
                     try
                     {
-                        var st = new StringBuilder();
-                        st.AppendLine("Downloading updates.");
-                        var release = await mgr.UpdateApp(progess => Trace.WriteLine($"Download progress: { progess }"));
+                        var message = new StringBuilder();
+                        message.AppendLine("Downloading updates.");
+                        var release = await mgr.UpdateApp(progress => Trace.WriteLine($"Download progress: { progress }"));
 
                         // A null release means no update was installed; the shortcut is left alone
                         // and this message is not logged.
                         if (release == null)
                         {
-                            st.AppendLine("No updates were found.");
+                            message.AppendLine("No updates were found.");
                         }
                         else
                         {
-                            st.AppendLine($"Version { release.Version } was installed.");
-                            st.AppendLine("Update completed...");
+                            message.AppendLine($"Version { release.Version } was installed.");
+                            message.AppendLine("Update completed...");
                             // Runs only after an install, so the shortcut moves to the new version
                             // folder.
                             CreateAppDataShortCut(mgr.RootAppDirectory, release.Version, packageId);
-                            LogManager.GetCurrentClassLogger().Error(st);
+                            LogManager.GetCurrentClassLogger().Error(message);
                         }
                     }
                     catch (Exception ex)
@@ -62,21 +62,19 @@ namespace Norbezo.Utils
         public static void CreateAppDataShortCut(string rootAppDirectory, Version version, string packageId)
         {
             // Create Shortcut with correct target
-            string exe_d = packageId + ".exe";
+            string exeName = packageId + ".exe";
             // For example, root "C:\R", version 1.2.3 and package "Foo" give
             // "C:\R\app-1.2.3\Foo.exe".
-            var target = rootAppDirectory + "\\app-" + version + "\\" + exe_d;
+            var target = rootAppDirectory + "\\app-" + version + "\\" + exeName;
 
             // The shortcut sits in the root folder, so its path stays the same across versions
             // while its target changes.
             string shortcutPath = rootAppDirectory + "\\" + packageId + ".lnk";
 
-            bool exists = File.Exists(shortcutPath);
-
             ShellLink shortcut;
 
             // if shortcut exists - delete it because the target could have changed.
-            if (exists)
+            if (File.Exists(shortcutPath))
             {
                 // The old shortcut is deleted whether or not it can be opened, so the saved one
                 // always carries the current target.

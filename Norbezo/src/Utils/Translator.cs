@@ -37,7 +37,7 @@ namespace Norbezo.Utils
 
 		    // Drops everything before the first "<span title=\"".
 		    results = results.Substring(results.IndexOf("<span title=\""));
-		    string str = results.Substring(results.IndexOf("</div>"));
+		    string fromDiv = results.Substring(results.IndexOf("</div>"));
 
 		    // new string builder
 		    StringBuilder sb = new StringBuilder();
@@ -45,25 +45,24 @@ namespace Norbezo.Utils
 		    // Store the results into string builder
 		    sb.Append(results);
 		    // Cuts from the first "</div>" onward.
-		    sb.Remove(results.IndexOf("</div>"), str.Length);
+		    sb.Remove(results.IndexOf("</div>"), fromDiv.Length);
 		    // Also drops the last 7 characters of what remains.
 		    sb.Remove((sb.Length - 7), 7);
 
-		    // Store the result in string format
-		    string str1 = sb.ToString();
-		    string[] str2 = str1.Split(new string[] { "<span title" }, StringSplitOptions.RemoveEmptyEntries);
+		    // Splits the rest into one piece per span
+		    string[] spans = sb.ToString().Split(new string[] { "<span title" }, StringSplitOptions.RemoveEmptyEntries);
 
-		    // again make use of string builder object
-		    StringBuilder sb1 = new StringBuilder();
+		    // The translation is built up from the pieces
+		    StringBuilder translation = new StringBuilder();
 
-		    for (int i = 0; i < str2.Length; i++)
+		    for (int i = 0; i < spans.Length; i++)
 		    {
 		        // Keeps each piece's text between its first '>' and the next '<'.
-		        sb1.Append(str2[i].Split(new char[] { '>', '<' })[1]);
+		        translation.Append(spans[i].Split(new char[] { '>', '<' })[1]);
 		    }
 
 		    // return the string
-		    return sb1.ToString();
+		    return translation.ToString();
 		}
     }
 }

@@ -40,8 +40,7 @@ namespace Norbezo.Converters.Bool
                 // Values that are not bool are skipped, such as DependencyProperty.UnsetValue
                 // while a binding has no value yet. An empty array gives false. Example: {true,
                 // UnsetValue, false} gives true.
-                var any = values.OfType<bool>().Any(value => value);
-                return any;
+                return values.OfType<bool>().Any(value => value);
         }
 
         /// <summary>

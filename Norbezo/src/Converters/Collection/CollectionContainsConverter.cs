@@ -43,8 +43,7 @@ namespace Norbezo.Converters.Collection
             // A second value that is null or not an IList makes the result false instead of
             // throwing. Contains uses the list's own equality.
             var collection = values[1] as IList;
-            bool contains = collection != null && collection.Contains(obj);
-            return contains;
+            return collection != null && collection.Contains(obj);
         }
 
         /// <summary>

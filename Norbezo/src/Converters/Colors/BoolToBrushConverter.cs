@@ -23,15 +23,13 @@ namespace Norbezo.Converters.Colors
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
             // The value must be a bool; null or any other type throws InvalidCastException.
-            bool b = (bool)value;
+            bool isTrue = (bool)value;
 
             var brushConverter = new BrushConverter();
 
             // True gives the first colour and false the second. Each call parses the string again
             // and returns a new brush.
-            Brush brush = b ? (Brush)brushConverter.ConvertFrom("#FFCD5C5C") : (Brush)brushConverter.ConvertFrom("#FFE9E9E9");
-
-            return brush;
+            return isTrue ? (Brush)brushConverter.ConvertFrom("#FFCD5C5C") : (Brush)brushConverter.ConvertFrom("#FFE9E9E9");
         }
 
         public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)

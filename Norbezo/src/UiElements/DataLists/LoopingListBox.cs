@@ -255,26 +255,26 @@ namespace Norbezo.UiElements.DataLists
         {
             var count = LoopPanel.Children.Count;
             var current = LoopPanel.Offset;
-            var item = _originOffset + index;
-            var den = current - item;
+            var target = _originOffset + index;
+            var direct = current - target;
             // With five children, an offset of 4 and a target of 0, the direct path is 4 and the
             // wrapped path is 4 - 5 - 0 = -1, so the shorter wrapped path of one item is taken.
-            var num = Math.Max(current, item) - count - Math.Min(item, current);
+            var wrapped = Math.Max(current, target) - count - Math.Min(target, current);
             // The sign of the direct difference is applied to the wrapped distance so the
             // animation still moves toward the target.
-            var destination = Math.Abs(den) < Math.Abs(num) ? den : Math.Sign(current - item) * num;
+            var destination = Math.Abs(direct) < Math.Abs(wrapped) ? direct : Math.Sign(direct) * wrapped;
 
             // FillBehavior.Stop releases the animated value when the animation ends; the Completed
             // handler then writes the exact target offset so the panel keeps it.
-            var storyboard = new DoubleAnimation(LoopPanel.Offset, LoopPanel.Offset - destination, new Duration(TimeSpan.FromSeconds(0.5)), FillBehavior.Stop)
+            var animation = new DoubleAnimation(LoopPanel.Offset, LoopPanel.Offset - destination, new Duration(TimeSpan.FromSeconds(0.5)), FillBehavior.Stop)
             {
                 EasingFunction = new QuinticEase { EasingMode = EasingMode.EaseOut },
             };
             // Setting SelectedIndex raises SelectionChanged again, which calls this method once
             // more for the same index.
             SelectedIndex = index;
-            storyboard.Completed += (sender, args) => LoopPanel.Offset = _originOffset + index;
-            LoopPanel.BeginAnimation(OffsetProperty, storyboard);
+            animation.Completed += (sender, args) => LoopPanel.Offset = _originOffset + index;
+            LoopPanel.BeginAnimation(OffsetProperty, animation);
         }
 
         public void Translate(int offset, double duration, RepeatBehavior repeatBehavior)

@@ -327,16 +327,15 @@ namespace Norbezo.UiElements.Panels
 
             double remainingOffset = Math.Abs(viewportUnits);
 
-            double itemWidth;
             UIElement nextChild = InternalChildren[firstIndex];
-            itemWidth = horizontal ? nextChild.DesiredSize.Width : nextChild.DesiredSize.Height;
+            double itemLength = horizontal ? nextChild.DesiredSize.Width : nextChild.DesiredSize.Height;
 
             // Position inside the pivot child as a fraction, as arrange places it: -1.25 gives 0.75,
             // and a whole Offset gives 0.
             double factor = computedOffset - Math.Truncate(computedOffset);
             // Pixels left in the pivot child in the scroll direction. For example, length 80 and
             // factor 0.25 going forward leave 60.
-            double spaceOnFirst = forward ? itemWidth - factor * itemWidth : factor * itemWidth;
+            double spaceOnFirst = forward ? itemLength - factor * itemLength : factor * itemLength;
             if (DoubleExtensions.LessThanOrVirtuallyEqual(spaceOnFirst, remainingOffset))
             {
                 // Snaps to the pivot's boundary. Rounding removes floating drift so later
@@ -349,16 +348,16 @@ namespace Norbezo.UiElements.Panels
                     // Steps to the next or previous child, wrapping at either end.
                     firstIndex = forward ? (firstIndex + 1) % count : (firstIndex == 0 ? count - 1 : firstIndex - 1);
                     nextChild = InternalChildren[firstIndex];
-                    itemWidth = horizontal ? nextChild.DesiredSize.Width : nextChild.DesiredSize.Height;
-                    if (DoubleExtensions.LessThanOrVirtuallyEqual(itemWidth, remainingOffset))
+                    itemLength = horizontal ? nextChild.DesiredSize.Width : nextChild.DesiredSize.Height;
+                    if (DoubleExtensions.LessThanOrVirtuallyEqual(itemLength, remainingOffset))
                     {
-                        offset += 1 * dir;
-                        remainingOffset -= itemWidth;
+                        offset += dir;
+                        remainingOffset -= itemLength;
                     }
                     else
                     {
                         // Partial child: remaining 30 pixels over a 60-pixel child adds 0.5.
-                        offset += remainingOffset * dir / itemWidth;
+                        offset += remainingOffset * dir / itemLength;
                         remainingOffset = 0;
                         break;
                     }
@@ -366,7 +365,7 @@ namespace Norbezo.UiElements.Panels
             }
             else
             {
-                offset += remainingOffset * dir / itemWidth;
+                offset += remainingOffset * dir / itemLength;
                 remainingOffset = 0;
             }
 
@@ -391,8 +390,8 @@ namespace Norbezo.UiElements.Panels
             Rect rcBounds = new Rect(finalSize);
             double adjacentItemStart = 0.0;
             double opposingItemStart = 0.0;
-            int siblingFromEnd = 0;
-            int siblingFromEnd2 = 0;
+            int nextOpposing = 0;
+            int nextAdjacent = 0;
 
             PivotalChildIndex = -1;
 
@@ -405,8 +404,8 @@ namespace Norbezo.UiElements.Panels
                 // children becomes 2.75, so the pivot is 2.
                 if (computedOffset < 0) computedOffset = (computedOffset + childCount) % childCount;
                 PivotalChildIndex = (int)computedOffset;
-                siblingFromEnd2 = (PivotalChildIndex + 1) % childCount;
-                siblingFromEnd = PivotalChildIndex == 0 ? childCount - 1 : PivotalChildIndex - 1;
+                nextAdjacent = (PivotalChildIndex + 1) % childCount;
+                nextOpposing = PivotalChildIndex == 0 ? childCount - 1 : PivotalChildIndex - 1;
 
                 UIElement pivotChild = children[PivotalChildIndex];
 
@@ -436,9 +435,9 @@ namespace Norbezo.UiElements.Panels
                 pivotChild.Arrange(rcChild);
             }
 
-            // preHitEdge marks that the adjacent (after-pivot) side has left the viewport.
-            // postHitEdge marks the same for the opposing side.
-            bool postHitEdge = false; bool preHitEdge = false;
+            // adjacentHitEdge marks that the adjacent (after-pivot) side has left the viewport.
+            // opposingHitEdge marks the same for the opposing side.
+            bool opposingHitEdge = false; bool adjacentHitEdge = false;
             #region Arrange Everything Else
             for (int i = 1; i < childCount; i++)
             {
@@ -446,18 +445,18 @@ namespace Norbezo.UiElements.Panels
                 // view, the rest go to the other side. The indices walk toward each other, so each
                 // child is placed exactly once.
                 bool isAdjacent = i % 2 == 1;
-                if (isAdjacent && preHitEdge != false && !postHitEdge)
+                if (isAdjacent && adjacentHitEdge && !opposingHitEdge)
                 { isAdjacent = false; }
-                else if (!isAdjacent && (postHitEdge && !preHitEdge)) { isAdjacent = true; }
+                else if (!isAdjacent && (opposingHitEdge && !adjacentHitEdge)) { isAdjacent = true; }
 
-                int currentSibling = siblingFromEnd2;
-                if (isAdjacent) { siblingFromEnd2 = (siblingFromEnd2 + 1) % childCount; }
-                else { currentSibling = siblingFromEnd; siblingFromEnd = siblingFromEnd > 0 ? siblingFromEnd - 1 : childCount - 1; }
+                int currentSibling = nextAdjacent;
+                if (isAdjacent) { nextAdjacent = (nextAdjacent + 1) % childCount; }
+                else { currentSibling = nextOpposing; nextOpposing = nextOpposing > 0 ? nextOpposing - 1 : childCount - 1; }
 
                 UIElement child = children[currentSibling];
                 var childWasOnScreen = false;
 
-                if (!preHitEdge || !postHitEdge)
+                if (!adjacentHitEdge || !opposingHitEdge)
                 {
                     if (isHorizontal)
                     {
@@ -500,8 +499,8 @@ namespace Norbezo.UiElements.Panels
                     else
                     {
                         // We're out of view, update the reference flag
-                        if (isAdjacent) { preHitEdge = true; }
-                        else { postHitEdge = true; }
+                        if (isAdjacent) { adjacentHitEdge = true; }
+                        else { opposingHitEdge = true; }
                     }
                 }
 
@@ -511,7 +510,7 @@ namespace Norbezo.UiElements.Panels
                 {
 
                     // This child is currently offscreen. Detect which direction it needs to go and arrange it there
-                    if (isAdjacent && preHitEdge != false)
+                    if (isAdjacent && adjacentHitEdge)
                     {
                         if (isHorizontal)
                         {
@@ -528,7 +527,7 @@ namespace Norbezo.UiElements.Panels
                         rcChild.Height = 0.0;
                         child.Arrange(rcChild);
                     }
-                    else if (!(isAdjacent) && postHitEdge)
+                    else if (!(isAdjacent) && opposingHitEdge)
                     {
                         if (isHorizontal)
                         {

@@ -28,7 +28,7 @@ namespace Norbezo.UiElements.Panels
             // calculate angle between children (at full circle) & their maximum dimensions
             double currentAngle = 0;
             // Angle step in radians. For example, 4 children give π/2.
-            double avgAngle = (360d / Children.Count) * (Math.PI / 180); // convert angle to RADIANS
+            double angleStep = (360d / Children.Count) * (Math.PI / 180); // convert angle to RADIANS
             // A 240-wide panel gives a horizontal radius of 100, leaving room inside the
             // half-width of 120.
             double maxItemRadiusX = finalSize.Width / 2.4; // NOTE: item[n] radius DOESN'T vary based on item width!
@@ -44,7 +44,7 @@ namespace Norbezo.UiElements.Panels
                 nextItem.Arrange(new Rect(childCenter.X, childCenter.Y, nextItem.DesiredSize.Width, nextItem.DesiredSize.Height));
 
                 // increment theta to next angle
-                currentAngle += avgAngle;
+                currentAngle += angleStep;
             }
 
             return finalSize;

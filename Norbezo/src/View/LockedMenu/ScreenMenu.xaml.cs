@@ -24,12 +24,12 @@ namespace Norbezo.View.LockedMenu
             this.InitializeComponent();
 
             // Items are added in reboot, shutdown, close-app order, which the collection keeps.
-            var mvp = new MenuViewModel();
-            mvp.MenuControlViewModels = new ObservableCollection<MenuControlViewModel>();
-            mvp.MenuControlViewModels.Add(new MenuControlRebootViewModel());
-            mvp.MenuControlViewModels.Add(new MenuControlShutdownViewModel());
-            mvp.MenuControlViewModels.Add(new MenuControlCloseAppViewModel());
-            this.ViewModel.CurrentMenuViewModel = mvp;
+            var menuViewModel = new MenuViewModel();
+            menuViewModel.MenuControlViewModels = new ObservableCollection<MenuControlViewModel>();
+            menuViewModel.MenuControlViewModels.Add(new MenuControlRebootViewModel());
+            menuViewModel.MenuControlViewModels.Add(new MenuControlShutdownViewModel());
+            menuViewModel.MenuControlViewModels.Add(new MenuControlCloseAppViewModel());
+            this.ViewModel.CurrentMenuViewModel = menuViewModel;
 
 
             this.Loaded += OnLoaded;
@@ -42,7 +42,7 @@ namespace Norbezo.View.LockedMenu
             ViewModel.MenuVisibility = false;
         }
 
-        private void BackBtn_OnBactButtonCompute(object sender, RoutedEventArgs e)
+        private void BackBtn_OnClick(object sender, RoutedEventArgs e)
         {
             // The back action lives in the view model; no parameter is passed.
             ViewModel.OnBackButtonCommand.Execute(null);

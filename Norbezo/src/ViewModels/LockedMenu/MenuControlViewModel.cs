@@ -17,7 +17,7 @@ namespace Norbezo.ViewModels.LockedMenu
 
         private string _buttonLabel;
         private Geometry _iconData;
-        private EAction _eAction;
+        private EAction _action;
 
         #endregion
 
@@ -51,10 +51,10 @@ namespace Norbezo.ViewModels.LockedMenu
 
         public EAction Action
         {
-            get { return _eAction; }
+            get { return _action; }
             set
             {
-                _eAction = value;
+                _action = value;
                 OnPropertyChanged("Action");
             }
         }
