@@ -318,11 +318,11 @@ namespace Launcher.ViewModels
                     break;
             }
 
-            var aTimer = new DispatcherTimer();
-            aTimer.Tick += IdleTimerOnTick;
+            var idleTimer = new DispatcherTimer();
+            idleTimer.Tick += IdleTimerOnTick;
             // The default interval is zero, so adding two seconds gives a two-second idle check.
-            aTimer.Interval += new TimeSpan(0, 0, 0, 2);
-            aTimer.Start();
+            idleTimer.Interval += new TimeSpan(0, 0, 0, 2);
+            idleTimer.Start();
 
             var workingDirectory = Directory.GetCurrentDirectory();
             // Update application if in ClickOnce
@@ -335,16 +335,16 @@ namespace Launcher.ViewModels
             }
         }
 
-        private void OnPopupEvent(PopupEventArgs obj)
+        private void OnPopupEvent(PopupEventArgs e)
         {
             PopupIsOpen = true;
-            PopupMessage = obj.Message;
-            PopupBackground = obj.Background;
+            PopupMessage = e.Message;
+            PopupBackground = e.Background;
 
             // Zero or a negative ActiveTime sets no timer: the popup stays open until it is touched.
-            if (obj.ActiveTime <= 0) return;
+            if (e.ActiveTime <= 0) return;
             var timer = new DispatcherTimer();
-            timer.Interval = new TimeSpan(0, 0, 0, obj.ActiveTime);
+            timer.Interval = new TimeSpan(0, 0, 0, e.ActiveTime);
             timer.Tick += (sender, args) =>
             {
                 PopupIsOpen = false;
@@ -458,9 +458,9 @@ namespace Launcher.ViewModels
             IsKeyboardVisible = false;
         }
 
-        private void OnFocusChanged(CustomKeyboardEventArgs obj)
+        private void OnFocusChanged(CustomKeyboardEventArgs e)
         {
-            IsKeyboardVisible = obj.GotFocus;
+            IsKeyboardVisible = e.GotFocus;
         }
 
         /// <summary>
@@ -472,10 +472,10 @@ namespace Launcher.ViewModels
         {
             // The reload runs synchronously on the UI thread and refills the categories the
             // settings save cleared.
-            Application.Current.Dispatcher.Invoke((Action) (() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 DataWrapper.LoadConfiguration();
-            }));
+            });
             Console.WriteLine(GC.GetTotalMemory(false) + " Setting Closed");
             CurrentRegion = LauncherViewModel;
             SettingsVisible = false;
@@ -529,11 +529,9 @@ namespace Launcher.ViewModels
         private void OnPwdValidate()
         {
             // The typed password is turned into bytes and compared with the stored password bytes.
-            var passwHash = PasswordSecureString.ToByteArray();
-            var password = GlobalSettings.Instance.Password;
-            var isSame = PasswordHashing.SequenceEquals(passwHash, password);
+            var typedPassword = PasswordSecureString.ToByteArray();
 
-            if (isSame)
+            if (PasswordHashing.SequenceEquals(typedPassword, GlobalSettings.Instance.Password))
             {
                 ErrorMsg = "";
                 HidePasswordMode();
@@ -559,12 +557,12 @@ namespace Launcher.ViewModels
         /// <summary>
         ///     Action when an application is launched or exited
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnAppEvent(ApplicationEventArgs obj)
+        /// <param name="e"></param>
+        private void OnAppEvent(ApplicationEventArgs e)
         {
             // A second launch request while an app is running brings the running app forward
             // instead of starting another.
-            if (obj.Closed)
+            if (e.Closed)
             {
                 AppLaunched = false;
                 LockBackground = false;
@@ -580,7 +578,7 @@ namespace Launcher.ViewModels
                     AppLaunched = true;
                     LockBackground = true;
 
-                    WidgetViewModel.StartApp(obj.App);
+                    WidgetViewModel.StartApp(e.App);
                 }
             }
         }

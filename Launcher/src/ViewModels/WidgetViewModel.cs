@@ -40,7 +40,7 @@ namespace Launcher.ViewModels
         }
 
         public ICommand CloseCommand { get; set; }
-        private string _omniAppsConfig;
+        private string _omnitappsConfigurationName;
 
         #endregion
 
@@ -76,28 +76,23 @@ namespace Launcher.ViewModels
             // variable leaves the path as it is, so no file is found below.
             if (filePath.Contains("%") && Environment.GetEnvironmentVariable(filePath.Split('%')[1]) != null)
             {
-                var s = filePath.Split('%', '%');
-                var test = s[1];
-                var di = new DirectoryInfo(Environment.GetEnvironmentVariable(test));
-
-                var variable = di.FullName;
-                filePath = variable + s[2];
+                var parts = filePath.Split('%');
+                filePath = new DirectoryInfo(Environment.GetEnvironmentVariable(parts[1])).FullName + parts[2];
             }
 
-            var d =Path.GetDirectoryName(filePath);
-            var p = new Process
+            var process = new Process
             {
                 StartInfo =
                 {
                     FileName = filePath,
-                    WorkingDirectory = d,
+                    WorkingDirectory = Path.GetDirectoryName(filePath),
                     UseShellExecute = true
                 }
             };
 
             // A missing file, or a start that fails, closes at once, so the shell clears AppLaunched
             // and the lock it set for the launch.
-            if (File.Exists(p.StartInfo.FileName))
+            if (File.Exists(process.StartInfo.FileName))
             {
                 //rename export folder if starting omnitapps
                 if (appModel.IsOmnitapps)
@@ -113,13 +108,13 @@ namespace Launcher.ViewModels
                             path + "\\z" + appModel.OmnitappsConfigurationName + " - export");
                     }
                     _isOmnitapps = true;
-                    _omniAppsConfig = appModel.OmnitappsConfigurationName;
+                    _omnitappsConfigurationName = appModel.OmnitappsConfigurationName;
                 }
                 try
                 {
                     CloseButtonVisible = appModel.IsClosable;
-                    p.Start();
-                    CurrentProcess = p;
+                    process.Start();
+                    CurrentProcess = process;
                     // Exited fires on a thread-pool thread, so CloseApp and the event it publishes
                     // may run off the UI thread.
                     CurrentProcess.EnableRaisingEvents = true;
@@ -166,14 +161,14 @@ namespace Launcher.ViewModels
             if (_isOmnitapps)
             {
                 var path = Path.Combine(Environment.ExpandEnvironmentVariables("%userprofile%"), @"Documents\Omnitapps");
-                if (Directory.Exists(path + "\\" + "z" + _omniAppsConfig + " - export"))
+                if (Directory.Exists(path + "\\" + "z" + _omnitappsConfigurationName + " - export"))
                 {
-                    Directory.Move(path + "\\" + "z" + _omniAppsConfig + " - export",
-                        path + "\\" + _omniAppsConfig + " - export");
+                    Directory.Move(path + "\\" + "z" + _omnitappsConfigurationName + " - export",
+                        path + "\\" + _omnitappsConfigurationName + " - export");
                 }
 
                 _isOmnitapps = false;
-                _omniAppsConfig = "";
+                _omnitappsConfigurationName = "";
             }
 
             // Published on every call, even when no process was running, so the shell always

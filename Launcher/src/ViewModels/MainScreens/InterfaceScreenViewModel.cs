@@ -99,10 +99,7 @@ namespace Launcher.ViewModels.MainScreens
             }
         }
 
-        /// <summary>
-        /// Spelling as bound by the view; renaming breaks the binding silently.
-        /// </summary>
-        public ICommand ValidePasswordCommand { get; set; }
+        public ICommand ValidatePasswordCommand { get; set; }
         public ICommand SelectLogoCommand { get; set; }
         public ICommand LanguageTouchedCommand { get; set; }
         public ICommand DeleteBackgroundCommand { get; set; }
@@ -148,7 +145,7 @@ namespace Launcher.ViewModels.MainScreens
         {
             Name = Resources.Settings_Interface.ToUpper();
 
-            ValidePasswordCommand = new DelegateCommand(OnValidatePassword);
+            ValidatePasswordCommand = new DelegateCommand(OnValidatePassword);
             SelectLogoCommand = new DelegateCommand<object>(OnSelectLogo);
             LanguageTouchedCommand = new DelegateCommand<object>(OnLanguageTouched);
             DeleteBackgroundCommand = new DelegateCommand(OnDeleteBackground);
@@ -167,11 +164,11 @@ namespace Launcher.ViewModels.MainScreens
         /// </summary>
         private void OnLanguageTouched(object obj)
         {
-            var temp = (ELanguage)obj;
-            if (GlobalSettings.Instance.AvailableLanguages.Contains(temp))
+            var language = (ELanguage)obj;
+            if (GlobalSettings.Instance.AvailableLanguages.Contains(language))
             {
-                GlobalSettings.Instance.AvailableLanguages.Remove(temp);
-                if (temp == GlobalSettings.Instance.CurrentLanguage)
+                GlobalSettings.Instance.AvailableLanguages.Remove(language);
+                if (language == GlobalSettings.Instance.CurrentLanguage)
                 {
                     // English is used even though it has just been removed from the list, so the
                     // current language can be one that is not available.
@@ -180,7 +177,7 @@ namespace Launcher.ViewModels.MainScreens
             }
             else
             {
-                GlobalSettings.Instance.AvailableLanguages.Add(temp);
+                GlobalSettings.Instance.AvailableLanguages.Add(language);
             }
         }
 

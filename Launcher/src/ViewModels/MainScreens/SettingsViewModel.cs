@@ -88,62 +88,61 @@ namespace Launcher.ViewModels.MainScreens
             // it on the dispatcher.
             var loadingTask=new Task(() =>
             {
-                var interfaceScreenViewModel = Regions[0] as GeneralSettingViewModel;
-                var applicationScreenView = Regions[1] as ApplicationSettingViewModel;
+                var generalSettingViewModel = Regions[0] as GeneralSettingViewModel;
+                var applicationSettingViewModel = Regions[1] as ApplicationSettingViewModel;
 
-                if (interfaceScreenViewModel != null)
+                if (generalSettingViewModel != null)
                 {
-                    var inter = interfaceScreenViewModel.Regions[0] as InterfaceScreenViewModel;
+                    var interfaceScreenViewModel = generalSettingViewModel.Regions[0] as InterfaceScreenViewModel;
                     // The chosen default language is copied into the global settings before the
                     // general page saves, so it is written out with the configuration.
-                    if (inter != null) GlobalSettings.Instance.CurrentLanguage = inter.DefaultLanguage;
-                    interfaceScreenViewModel.Save();
+                    if (interfaceScreenViewModel != null) GlobalSettings.Instance.CurrentLanguage = interfaceScreenViewModel.DefaultLanguage;
+                    generalSettingViewModel.Save();
                 }
 
                 // The configuration is written before the category view models are disposed and
                 // cleared below.
                 DataWrapper.SaveConfiguration();
 
-                if (applicationScreenView != null)
+                if (applicationSettingViewModel != null)
                 {
-                    applicationScreenView.UnLoad();
+                    applicationSettingViewModel.UnLoad();
                 }
 
 
-                var cat = DataWrapper.CategoryViewModels;
-                var catCount = cat.Count;
+                var categories = DataWrapper.CategoryViewModels;
 
                 // Categories are disposed in parallel, each with its applications, and the shared
                 // list is cleared only after every one has finished.
-                var t = Parallel.For(0, catCount, index =>
+                Parallel.For(0, categories.Count, index =>
                 {
-                    var item = cat[index];
-                    foreach (var app in item.Applications)
+                    var category = categories[index];
+                    foreach (var application in category.Applications)
                     {
-                        app.Dispose();
+                        application.Dispose();
                     }
 
-                    item.Dispose();
+                    category.Dispose();
                 });
 
-                cat.Clear();
+                categories.Clear();
             });
 
             // The popup, the close event and IsLoading reset run through the dispatcher because
             // they touch bound properties and the UI from a worker thread. A failed save shows its
             // error and leaves the settings open, so they can be saved again.
-            loadingTask.ContinueWith(param0 => Application.Current.Dispatcher.Invoke(() =>
+            loadingTask.ContinueWith(task => Application.Current.Dispatcher.Invoke(() =>
             {
                 App.EventAggregator.GetEvent<PopupEvent>().Publish(new PopupEventArgs
                 {
                     ActiveTime = 3,
                     Background = (SolidColorBrush)new BrushConverter().ConvertFrom("#99FFFFFF"),
-                    Message = param0.IsFaulted ? param0.Exception.GetBaseException().Message : Resources.AppSave_Success
+                    Message = task.IsFaulted ? task.Exception.GetBaseException().Message : Resources.AppSave_Success
                 });
                     
                 // The shell handles this by reloading the configuration, which refills the
                 // categories cleared above.
-                if (CloseSetting != null && !param0.IsFaulted) CloseSetting(this, new EventArgs());
+                if (CloseSetting != null && !task.IsFaulted) CloseSetting(this, new EventArgs());
                 IsLoading = false;
             }));
 
@@ -157,11 +156,10 @@ namespace Launcher.ViewModels.MainScreens
             var canSave = true;
 
             var popUp = new PopupEventArgs();
-            var time = DataWrapper.CategoryViewModels.Count;
 
             // Stop only keeps new iterations from starting, so iterations already running can
             // still overwrite Message; the text shown may come from any failing item.
-            Parallel.For(0, time, (i, outerLoopState) =>
+            Parallel.For(0, DataWrapper.CategoryViewModels.Count, (i, outerLoopState) =>
             {
                 string message;
                 if (!DataWrapper.CategoryViewModels[i].CanSave(out message))

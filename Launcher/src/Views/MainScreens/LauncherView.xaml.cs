@@ -35,7 +35,7 @@ namespace Launcher.Views.MainScreens
         TranslateTransform _translate;
         private double _originTranslate;
         private bool _isAnimating;
-        private double _offset;
+        private double _itemPitch;
         /// <summary>
         /// The list's RenderTransform. Child 0 must stay the active TranslateTransform, because
         /// AnimateTranslation animates it through the path "(TransformGroup.Children)[0]".
@@ -44,7 +44,8 @@ namespace Launcher.Views.MainScreens
         private System.Windows.Threading.DispatcherTimer _dateTimer;
         /// <summary>
         /// Drag distance from _originTranslate past which the neighbouring category is highlighted.
-        /// It is always _offset / 4, so it matches the snap threshold in Categories_OnTouchUp.
+        /// It is always _itemPitch / 4, and Categories_OnTouchUp snaps by it, so release snaps to the
+        /// category the drag previewed.
         /// </summary>
         private double _threshold;
         /// <summary>
@@ -52,7 +53,7 @@ namespace Launcher.Views.MainScreens
         /// against this index, not against CurrentCategory as it changes.
         /// </summary>
         private int _currentIndex;
-        private CategoryView _currentCategory;
+        private CategoryView _currentCategoryView;
         /// <summary>
         /// Set once a Line-mode gesture is claimed by the current category's LoopPanel. Reset at
         /// every ManipulationStarting.
@@ -87,7 +88,7 @@ namespace Launcher.Views.MainScreens
             DateText.Text = DateTime.Now.ToString("HH:mm");
 
             _dateTimer = new System.Windows.Threading.DispatcherTimer();
-            _dateTimer.Tick += Callback;
+            _dateTimer.Tick += DateTimerOnTick;
             _dateTimer.Interval = new TimeSpan(0, 0, 0, 1);
             _dateTimer.Start();
 
@@ -117,8 +118,8 @@ namespace Launcher.Views.MainScreens
 
                         // The item pitch comes from the generated container's height (Line) or
                         // width (Grid), and the threshold is a quarter of it.
-                        _offset = ViewModel.VisualState == EVisualState.Grid ? container.ActualWidth : container.ActualHeight;
-                        _threshold = _offset/4.0;
+                        _itemPitch = ViewModel.VisualState == EVisualState.Grid ? container.ActualWidth : container.ActualHeight;
+                        _threshold = _itemPitch/4.0;
                         ScrollToIndex(ViewModel.Categories.IndexOf(ViewModel.CurrentCategory));
                     }
                     CheckArrowVisibility();
@@ -150,7 +151,7 @@ namespace Launcher.Views.MainScreens
             ScrollToIndex(currentIndex);
         }
 
-        private void Callback(object sender, EventArgs eventArgs)
+        private void DateTimerOnTick(object sender, EventArgs eventArgs)
         {
             DateText.Text = DateTime.Now.ToString("HH:mm");
         }
@@ -176,25 +177,25 @@ namespace Launcher.Views.MainScreens
                     // Line: the list moves vertically. Example: index 2 gives Y = 360 - 2 * 380 =
                     // -400.
                     case EVisualState.Line:
-                        _offset = LineItemHeight;
+                        _itemPitch = LineItemHeight;
                         _translate = new TranslateTransform(0, ListMargin -
-                            (((ViewModel.Categories.IndexOf(ViewModel.CurrentCategory)))*_offset));
-                        _threshold = _offset / 4.0;
+                            ViewModel.Categories.IndexOf(ViewModel.CurrentCategory) * _itemPitch);
+                        _threshold = _itemPitch / 4.0;
                         break;
                     // Grid: the list moves horizontally at a fixed top of 180. Example: index 2
                     // gives X = 360 - 2 * 850 = -1340.
                     case EVisualState.Grid:
-                        _offset = GridItemWidth;
+                        _itemPitch = GridItemWidth;
                         _translate = new TranslateTransform(ListMargin -
-                            (((ViewModel.Categories.IndexOf(ViewModel.CurrentCategory)))*_offset), GridTopMargin);
-                        _threshold = _offset / 4.0;
+                            ViewModel.Categories.IndexOf(ViewModel.CurrentCategory) * _itemPitch, GridTopMargin);
+                        _threshold = _itemPitch / 4.0;
                         break;
                     default:
-                        _offset = LineItemHeight;
+                        _itemPitch = LineItemHeight;
                         _translate =
                             new TranslateTransform(0,
-                                                    ListMargin - ((ViewModel.Categories.IndexOf(ViewModel.CurrentCategory)) * _offset));
-                        _threshold = _offset / 4.0;
+                                                    ListMargin - ViewModel.Categories.IndexOf(ViewModel.CurrentCategory) * _itemPitch);
+                        _threshold = _itemPitch / 4.0;
                         break;
                 }
             }
@@ -228,8 +229,8 @@ namespace Launcher.Views.MainScreens
                 // Same form for rotation: 15 * 96 / 1,000,000 / 2 = 0.00072.
                 e.RotationBehavior.DesiredDeceleration = (15 * 96.0 / (1000.0 * 1000.0)) / 2.0;
 
-                if (_currentCategory != null)
-                    _currentCategory.LoopPanel_OnManipulationInertiaStarting(_currentCategory.LoopPanel, e);
+                if (_currentCategoryView != null)
+                    _currentCategoryView.LoopPanel_OnManipulationInertiaStarting(_currentCategoryView.LoopPanel, e);
                 e.Handled = true;
             }
         }
@@ -238,8 +239,8 @@ namespace Launcher.Views.MainScreens
         {
             if (_horizontalMove)
             {
-                if (_currentCategory != null)
-                    _currentCategory.LoopPanel_OnManipulationCompleted(_currentCategory.LoopPanel, e);
+                if (_currentCategoryView != null)
+                    _currentCategoryView.LoopPanel_OnManipulationCompleted(_currentCategoryView.LoopPanel, e);
                 e.Handled = true;
             }
         }
@@ -258,13 +259,13 @@ namespace Launcher.Views.MainScreens
                 !(Math.Abs(e.CumulativeManipulation.Translation.X) <= App.TapTolerance ||
                   Math.Abs(e.CumulativeManipulation.Translation.Y) <= App.TapTolerance))
             {
-                if (_currentCategory != null)
-                    _currentCategory._hasMoved = true;
+                if (_currentCategoryView != null)
+                    _currentCategoryView._hasMoved = true;
             }
             else
             {
-                if (_currentCategory != null)
-                    _currentCategory._hasMoved = false;
+                if (_currentCategoryView != null)
+                    _currentCategoryView._hasMoved = false;
             }
 
             // After a horizontal swipe has been handed to the LoopPanel, horizontal-dominant
@@ -274,8 +275,8 @@ namespace Launcher.Views.MainScreens
             {
                 if (Math.Abs(e.DeltaManipulation.Translation.X) > Math.Abs(e.DeltaManipulation.Translation.Y))
                 {
-                    if (_currentCategory != null)
-                        _currentCategory.LoopPanel_OnManipulationDelta(_currentCategory.LoopPanel, e);
+                    if (_currentCategoryView != null)
+                        _currentCategoryView.LoopPanel_OnManipulationDelta(_currentCategoryView.LoopPanel, e);
                     e.Handled = true;
                     return;
                 }
@@ -294,9 +295,6 @@ namespace Launcher.Views.MainScreens
                     // handed to the current category's LoopPanel below.
                     if (Math.Abs(e.DeltaManipulation.Translation.X) < Math.Abs(e.DeltaManipulation.Translation.Y))
                     {
-                        Action<int> lambda = null;
-                        Action<int> lambda2 = null;
-
                         var currentCategory = ViewModel.CurrentCategory;
                         if (currentCategory != null)
                         {
@@ -306,17 +304,13 @@ namespace Launcher.Views.MainScreens
                             if (Math.Abs(e.DeltaManipulation.Translation.X) > App.TapTolerance ||
             Math.Abs(e.DeltaManipulation.Translation.Y) > App.TapTolerance)
                             {
-                            if (lambda == null)
-                                lambda = (index) =>
-                                         Dispatcher.InvokeAsync(() =>
-                                                                    {
-                                                                        currentCategory.Applications[index].IsManipulated =
-                                                                            true;
-                                                                    });
-
                             // Parallel.For only queues one dispatcher operation per application.
                             // The flags are set later on the UI thread, in no fixed order.
-                            Parallel.For(0, currentCategory.Applications.Count, lambda);
+                            Parallel.For(0, currentCategory.Applications.Count, index =>
+                                Dispatcher.InvokeAsync(() =>
+                                {
+                                    currentCategory.Applications[index].IsManipulated = true;
+                                }));
                                 }
 
                             // The list follows the finger directly. The snap to a whole index
@@ -345,17 +339,13 @@ namespace Launcher.Views.MainScreens
                                 // Back inside the threshold: queued clears remove any preview
                                 // highlight, skipping the current category. The current category
                                 // is then re-selected right away.
-                                if (lambda2 == null)
-                                    lambda2 = (index) =>
-                                              Dispatcher.InvokeAsync(() =>
-                                                                              {
-                                                                                  CategoryViewModel cat =
-                                                                                      ViewModel.Categories[index];
-                                                                                  if (cat.SelectionState == ESelectionState.Selected
-                                                                                      && cat != currentCategory)
-                                                                                      cat.SelectionState = ESelectionState.Normal;
-                                                                              });
-                                Parallel.For(0, ViewModel.Categories.Count, lambda2);
+                                Parallel.For(0, ViewModel.Categories.Count, index =>
+                                    Dispatcher.InvokeAsync(() =>
+                                    {
+                                        CategoryViewModel category = ViewModel.Categories[index];
+                                        if (category.SelectionState == ESelectionState.Selected && category != currentCategory)
+                                            category.SelectionState = ESelectionState.Normal;
+                                    }));
                                     currentCategory.SelectionState = ESelectionState.Selected;
                                 }
                         }
@@ -363,12 +353,12 @@ namespace Launcher.Views.MainScreens
                     }
                     else
                     {
-                        if (_currentCategory != null && _currentCategory.LoopPanel != null)
+                        if (_currentCategoryView != null && _currentCategoryView.LoopPanel != null)
                         {
                             // In Line mode, a horizontal-dominant delta hands the rest of the
                             // gesture to the category's own application panel.
                             _horizontalMove = true;
-                            _currentCategory.LoopPanel_OnManipulationDelta(_currentCategory.LoopPanel, e);
+                            _currentCategoryView.LoopPanel_OnManipulationDelta(_currentCategoryView.LoopPanel, e);
                             e.Handled = true;
                         }
                     }
@@ -377,24 +367,17 @@ namespace Launcher.Views.MainScreens
                 case EVisualState.Grid:
                     if (Math.Abs(e.DeltaManipulation.Translation.X) > Math.Abs(e.DeltaManipulation.Translation.Y))
                     {
-                        Action<int> lambda = null;
-                        Action<int> lambda2 = null;
-
                         var currentCategory = ViewModel.CurrentCategory;
                         if (currentCategory != null)
                         {
                             if (Math.Abs(e.DeltaManipulation.Translation.X) > App.TapTolerance ||
             Math.Abs(e.DeltaManipulation.Translation.Y) > App.TapTolerance)
                             {
-                            if (lambda == null)
-                                lambda = (index) =>
-                                         Dispatcher.InvokeAsync(() =>
-                                                                    {
-                                                                        currentCategory.Applications[index].IsManipulated =
-                                                                            true;
-                                                                    });
-
-                            Parallel.For(0, currentCategory.Applications.Count, lambda);
+                            Parallel.For(0, currentCategory.Applications.Count, index =>
+                                Dispatcher.InvokeAsync(() =>
+                                {
+                                    currentCategory.Applications[index].IsManipulated = true;
+                                }));
                                 }
 
                             _translate.X += e.DeltaManipulation.Translation.X;
@@ -415,17 +398,13 @@ namespace Launcher.Views.MainScreens
                             }
                             else
                             {
-                                if (lambda2 == null)
-                                    lambda2 = (index) =>
-                                              Dispatcher.InvokeAsync(() =>
-                                                                         {
-                                                                             CategoryViewModel cat =
-                                                                                 ViewModel.Categories[index];
-                                                                             if (cat.SelectionState == ESelectionState.Selected
-                                                                                 && cat != currentCategory)
-                                                                                 cat.SelectionState = ESelectionState.Normal;
-                                                                         });
-                                Parallel.For(0, ViewModel.Categories.Count, lambda2);
+                                Parallel.For(0, ViewModel.Categories.Count, index =>
+                                    Dispatcher.InvokeAsync(() =>
+                                    {
+                                        CategoryViewModel category = ViewModel.Categories[index];
+                                        if (category.SelectionState == ESelectionState.Selected && category != currentCategory)
+                                            category.SelectionState = ESelectionState.Normal;
+                                    }));
                                 currentCategory.SelectionState = ESelectionState.Selected;
                             }
                         }
@@ -435,21 +414,14 @@ namespace Launcher.Views.MainScreens
                 default:
                     if (Math.Abs(e.DeltaManipulation.Translation.X) < Math.Abs(e.DeltaManipulation.Translation.Y))
                     {
-                        Action<int> lambda = null;
-                        Action<int> lambda2 = null;
-
                         var currentCategory = ViewModel.CurrentCategory;
                         if (currentCategory != null)
                         {
-                            if (lambda == null)
-                                lambda = (index) =>
-                                         Dispatcher.InvokeAsync(() =>
-                                                                    {
-                                                                        currentCategory.Applications[index].IsManipulated =
-                                                                            true;
-                                                                    });
-
-                            Parallel.For(0, currentCategory.Applications.Count, lambda);
+                            Parallel.For(0, currentCategory.Applications.Count, index =>
+                                Dispatcher.InvokeAsync(() =>
+                                {
+                                    currentCategory.Applications[index].IsManipulated = true;
+                                }));
 
                             _translate.Y += e.DeltaManipulation.Translation.Y;
 
@@ -469,17 +441,13 @@ namespace Launcher.Views.MainScreens
                             }
                             else
                             {
-                                if (lambda2 == null)
-                                    lambda2 = (index) =>
-                                              Dispatcher.InvokeAsync(() =>
-                                                                         {
-                                                                             CategoryViewModel cat =
-                                                                                 ViewModel.Categories[index];
-                                                                             if (cat.SelectionState == ESelectionState.Selected
-                                                                                 && cat != currentCategory)
-                                                                                 cat.SelectionState = ESelectionState.Normal;
-                                                                         });
-                                Parallel.For(0, ViewModel.Categories.Count, lambda2);
+                                Parallel.For(0, ViewModel.Categories.Count, index =>
+                                    Dispatcher.InvokeAsync(() =>
+                                    {
+                                        CategoryViewModel category = ViewModel.Categories[index];
+                                        if (category.SelectionState == ESelectionState.Selected && category != currentCategory)
+                                            category.SelectionState = ESelectionState.Normal;
+                                    }));
                                 ViewModel.CurrentCategory.SelectionState =
                                     ESelectionState.Selected;
                             }
@@ -492,9 +460,6 @@ namespace Launcher.Views.MainScreens
 
         private void Categories_OnTouchUp(object sender, TouchEventArgs e)
         {
-            // This is the same quarter-pitch rule as _threshold, so release snaps to the category
-            // the drag previewed.
-            var threshold = _offset / 4.0;
             // Only a translation that moved more than 0.1 from the gesture origin, on the axis the
             // list scrolls along (X in Grid, else Y), snaps. Taps leave the list and the
             // IsManipulated flags untouched.
@@ -509,30 +474,30 @@ namespace Launcher.Views.MainScreens
                             // ScrollToIndex clamps, so stepping past the first or last category
                             // snaps back to it.
                             if (_translate.Y - _originTranslate >
-                                threshold)
+                                _threshold)
                                 ScrollToIndex(currentIndex - 1);
                             else if (_translate.Y - _originTranslate <
-                                     -threshold)
+                                     -_threshold)
                                 ScrollToIndex(currentIndex + 1);
                             else
                                 ScrollToIndex(currentIndex);
                             break;
                         case EVisualState.Grid:
                             if (_translate.X - _originTranslate >
-                                threshold)
+                                _threshold)
                                 ScrollToIndex(currentIndex - 1);
                             else if (_translate.X - _originTranslate <
-                                     -threshold)
+                                     -_threshold)
                                 ScrollToIndex(currentIndex + 1);
                             else
                                 ScrollToIndex(currentIndex);
                             break;
                         default:
                             if (_translate.Y - _originTranslate >
-                                threshold)
+                                _threshold)
                                 ScrollToIndex(currentIndex - 1);
                             else if (_translate.Y - _originTranslate <
-                                     -threshold)
+                                     -_threshold)
                                 ScrollToIndex(currentIndex + 1);
                             else
                                 ScrollToIndex(currentIndex);
@@ -574,9 +539,9 @@ namespace Launcher.Views.MainScreens
                 _horizontalMove = false;
                 // The CategoryView of the current category receives forwarded horizontal swipes.
                 // It can be null if no container exists.
-                _currentCategory = UI.GetChildOfType<CategoryView>(CategoriesList.ItemContainerGenerator.ContainerFromItem(ViewModel.CurrentCategory));
-                if (_currentCategory != null)
-                    _currentCategory.LoopPanel_OnManipulationStarting(_currentCategory.LoopPanel, e);
+                _currentCategoryView = UI.GetChildOfType<CategoryView>(CategoriesList.ItemContainerGenerator.ContainerFromItem(ViewModel.CurrentCategory));
+                if (_currentCategoryView != null)
+                    _currentCategoryView.LoopPanel_OnManipulationStarting(_currentCategoryView.LoopPanel, e);
                 e.Handled = true;
             }
         }
@@ -652,17 +617,17 @@ namespace Launcher.Views.MainScreens
                 {
                     case EVisualState.Line:
                         // Line example: index 3 gives Y = 360 - 3 * 380 = -780.
-                        _translate = new TranslateTransform(0, ListMargin - ((index)) * _offset);
+                        _translate = new TranslateTransform(0, ListMargin - index * _itemPitch);
                         (CategoriesList.RenderTransform as TransformGroup).Children[0] = _translate;
                         
                         break;
                     case EVisualState.Grid:
                         // Grid example: index 1 gives X = 360 - 850 = -490, with Y fixed at 180.
-                        _translate = new TranslateTransform(ListMargin - (index * _offset), GridTopMargin);
+                        _translate = new TranslateTransform(ListMargin - (index * _itemPitch), GridTopMargin);
                         (CategoriesList.RenderTransform as TransformGroup).Children[0] = _translate;
                         break;
                     default:
-                        _translate = new TranslateTransform(0, ListMargin - (index * _offset));
+                        _translate = new TranslateTransform(0, ListMargin - (index * _itemPitch));
                         (CategoriesList.RenderTransform as TransformGroup).Children[0] = _translate;
                         break;
                 }
@@ -758,7 +723,7 @@ namespace Launcher.Views.MainScreens
                     if(_dateTimer!= null)
                     {
                     _dateTimer.Stop();
-                    _dateTimer.Tick -= Callback;
+                    _dateTimer.Tick -= DateTimerOnTick;
                     }
                         _dateTimer = null;
                 });
