@@ -113,11 +113,11 @@ namespace Launcher.ViewModels.MainScreens
             CategoryNavigationCommand = new DelegateCommand<EDirection?>(OnCategoryNavigation);
         }
 
-        private void OnCategoryNavigation(EDirection? obj)
+        private void OnCategoryNavigation(EDirection? direction)
         {
             if (CategoryNavigationRequested != null)
             {
-                CategoryNavigationRequested(this, obj.Value);
+                CategoryNavigationRequested(this, direction.Value);
             }
         }
 
@@ -126,18 +126,18 @@ namespace Launcher.ViewModels.MainScreens
         /// turned vertical and handed to category navigation. Line mode does nothing without a
         /// current category, which Load sets only when categories exist.
         /// </summary>
-        private void OnApplicationNavigation(EDirection? obj)
+        private void OnApplicationNavigation(EDirection? direction)
         {
             if (VisualState == EVisualState.Line)
             {
                 if (CurrentCategory != null)
-                    CurrentCategory.OnApplicationNavigation(obj.Value);
+                    CurrentCategory.OnApplicationNavigation(direction.Value);
             }
             else
             {
                 if (CategoryNavigationRequested != null)
                 {
-                    CategoryNavigationRequested(this, obj.Value.ToVertical());
+                    CategoryNavigationRequested(this, direction.Value.ToVertical());
                 }
             }
         }

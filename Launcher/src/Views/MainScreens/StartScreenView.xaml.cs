@@ -66,9 +66,9 @@ namespace Launcher.Views.MainScreens
 
             Dispatcher.Invoke(() =>
             {
-                if (grid != null)
+                if (Overlay != null)
                 {
-                    Storyboard board = FindResource("logo") as Storyboard;
+                    Storyboard board = FindResource("OverlayFadeIn") as Storyboard;
                     board.Begin(this);
                 }
             });
@@ -88,7 +88,7 @@ namespace Launcher.Views.MainScreens
             if (Dispatcher.CheckAccess())
                 Dispatcher.Invoke(() =>
                     {
-                        var board = FindResource("logo") as Storyboard;
+                        var board = FindResource("OverlayFadeIn") as Storyboard;
 
                         if (board != null)
                             board.Stop();
@@ -113,7 +113,7 @@ namespace Launcher.Views.MainScreens
             Dispatcher.Invoke(() =>
             {
                 // Fades the overlay in over two seconds once the video is ready.
-                Storyboard board = FindResource("logo") as Storyboard;
+                Storyboard board = FindResource("OverlayFadeIn") as Storyboard;
                 board.Begin(this);
             });
         }
